@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI.Extensions;
 using UnityEngine.Events;
 
 namespace VisualPause
@@ -120,6 +119,10 @@ namespace VisualPause
                     index++;
                 }
 
+                // The buttons live on between pauses, so the listeners of the last Show are removed.
+                PauseObject.DiscrodBtn.onClick.RemoveAllListeners();
+                PauseObject.TwitterBtn.onClick.RemoveAllListeners();
+                PauseObject.YTBtn.onClick.RemoveAllListeners();
                 PauseObject.DiscrodBtn.onClick.AddListener(() => menu.OpenDiscord());
                 PauseObject.TwitterBtn.onClick.AddListener(() => menu.OpenTwitter());
                 PauseObject.YTBtn.onClick.AddListener(() => menu.OpenYoutube());
@@ -186,9 +189,9 @@ namespace VisualPause
                     PauseObject.UpdateDetailText(aup, erp, lrp, erw, lrw, erm, lrm, caught, aum);
                     control.mistakesManager.CalculatePercentAcc();
                     var allPure = control.mistakesManager.IsAllPurePerfect();
-                    // An all-pure-perfect run shows 1 with the pure flag rather than the computed
+                    // An all-pure-perfect run shows 100 with the pure flag rather than the computed
                     // percentage.
-                    PauseObject.UpdateAccuracyUI(allPure ? 1f : control.mistakesManager.percentXAcc * 100f, allPure);
+                    PauseObject.UpdateAccuracyUI(allPure ? 100f : control.mistakesManager.percentXAcc * 100f, allPure);
                     PauseObject.ProgressImage.fillAmount = control.percentComplete;
                     PauseObject.ProgressText.text = (control.percentComplete * 100f).ToString("F2") + "%";
 
@@ -396,8 +399,9 @@ namespace VisualPause
                     if (GCS.speedTrialMode)
                     {
                         PauseObject.SpeedTrialInput.text = GetMultiplierString(true);
-                        // Listeners are added on every Show without being removed, so buttons that
-                        // were already wired run once for each earlier Show.
+                        PauseObject.SpeedLeftBtn.onClick.RemoveAllListeners();
+                        PauseObject.SpeedRightBtn.onClick.RemoveAllListeners();
+                        PauseObject.SpeedTrialInput.onEndEdit.RemoveAllListeners();
                         PauseObject.SpeedLeftBtn.onClick.AddListener(() => { SetSpeed(-0.1f); });
                         PauseObject.SpeedRightBtn.onClick.AddListener(() => { SetSpeed(0.1f); });
                         PauseObject.SpeedTrialInput.onEndEdit.AddListener((x) => { SetSpeed(0f, true); });
@@ -497,9 +501,8 @@ namespace VisualPause
             public static void Postfix(ref bool practice)
             {
                 PracticeStartIndex = GCS.checkpointNum;
-                // Stored as an offset from the checkpoint, unlike the pause menu, which stores an
-                // absolute end index.
-                PracticeEndIndex = GCS.practiceLength - PracticeStartIndex;
+                // Stored as an absolute end index, like the pause menu.
+                PracticeEndIndex = PracticeStartIndex + GCS.practiceLength;
                 Speed = GCS.currentSpeedTrial;
             }
         }
