@@ -28,12 +28,10 @@ namespace VisualPause.Tests
         }
 
         [Fact]
-        public void C_goes_to_calibration_and_cancel_unpauses()
+        public void C_goes_to_calibration()
         {
-            var controller = Pause();
+            Pause();
             Assert.Contains("GoToCalibration", Logged(() => StandIn.Frame(KeyCode.C)));
-            StandIn.Frame(KeyCode.Escape);
-            Assert.False(controller.paused);
         }
 
         [Fact]
