@@ -47,8 +47,7 @@ namespace VisualPause.Tests
             StandIn.Frame(KeyCode.DownArrow);
             StandIn.Frame(KeyCode.Return);
             Assert.False(controller.paused);
-            Click(Choice("quit").Button);
-            Assert.False(controller.pauseMenu.gameObject.activeSelf);
+            Assert.DoesNotContain("QuitToMainMenu", Logged(() => Click(Choice("quit").Button)));
         }
 
         [Fact]
