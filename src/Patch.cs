@@ -520,6 +520,7 @@ namespace VisualPause
                     return false;
                 var length = PracticeEndIndex - PracticeStartIndex;
                 var speed = Speed;
+                controlPractice = false;
                 // Leaving the range and speed untouched does not force a restart.
                 if (GCS.checkpointNum == PracticeStartIndex && GCS.practiceLength == length && GCS.currentSpeedTrial == speed)
                     return false;
@@ -528,7 +529,6 @@ namespace VisualPause
                 GCS.practiceLength = length;
                 GCS.nextSpeedRun = speed;
                 GCS.currentSpeedTrial = speed;
-                controlPractice = false;
                 return false;
             }
         }

@@ -40,10 +40,12 @@ namespace VisualPause
             // text, image and tabs.
             if (SettingControl == null) SettingControl = Object.Instantiate(BundleManager.SettingObject, Vector2.zero, Quaternion.identity).GetComponent<SettingController>();
             SettingControl.gameObject.SetActive(true);
-            // Reads PauseObject without a null check, although the line above allows it to be
-            // null.
-            SettingControl.BG.texture = Patch.PauseObject.BackGround.texture;
-            SettingControl.BG.color = Patch.PauseObject.BackGround.color;
+            // The background is copied from the overlay only when the overlay exists.
+            if (first)
+            {
+                SettingControl.BG.texture = Patch.PauseObject.BackGround.texture;
+                SettingControl.BG.color = Patch.PauseObject.BackGround.color;
+            }
             SettingControl.SettingText.text = RDString.Get("pauseMenu.settings");
             SettingControl.ImageContainer.gameObject.SetActive(false);
             SettingControl.DesText.text = "";

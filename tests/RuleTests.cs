@@ -118,6 +118,10 @@ namespace VisualPause.Tests
             controller.pauseMenu.practiceTimeline.SetPositions();
             Recolour(0.7f);
             Assert.Equal(0.7f, floor.tileColor.g);
+            Drag(Practice.StartHandle, 0f);
+            controller.pauseMenu.practiceTimeline.SetPositions();
+            Recolour(0.9f);
+            Assert.Equal(0.9f, floor.tileColor.g);
         }
 
         [Fact]
@@ -141,6 +145,9 @@ namespace VisualPause.Tests
             Click(Overlay.SpeedRightBtn);
             Assert.Equal(1.3f, GCS.nextSpeedRun, 3);
             Assert.Single(Logged(() => Click(Overlay.DiscrodBtn)).Split('\n', StringSplitOptions.RemoveEmptyEntries));
+            Pause("practice").pauseMenu.Show();
+            Click(Practice.RightBtn);
+            Assert.Equal("x1.1", Practice.SpeedText.text);
         }
 
         [Fact]
