@@ -83,15 +83,14 @@ namespace VisualPause
                     buildTxt.text.text += " (MODIFIED)";
                 }
 
-                var RefreshLayout = typeof(PauseMenu).GetMethod("RefreshLayout", AccessTools.all)?.Invoke(menu, null);
+                typeof(PauseMenu).GetMethod("RefreshLayout", AccessTools.all)?.Invoke(menu, null);
 
                 var buttons = GetButtons();
                 ButtonIndex = new Dictionary<PauseMenu.ButtonType, int>();
                 PauseObject.ButtonActions = new Dictionary<string, UnityAction>();
                 PauseObject.PauseText.text = RDString.Get("pauseMenu.title", null, default(LangSection));
                 int index = 0;
-                PauseButton settingBtn = null;
-                PauseObject.LevelSelectUI.gameObject.SetActive(!GCS.speedTrialMode);
+                PauseObject.LevelSelectUI.SetActive(!GCS.speedTrialMode);
 
                 foreach (var btn in buttons)
                 {
@@ -106,7 +105,6 @@ namespace VisualPause
                     {
                         if(btn.buttonType == PauseMenu.ButtonType.Settings)
                         {
-                            settingBtn = btn;
                             VisualSettingMenu.Show();
                         }
                         else
@@ -321,7 +319,7 @@ namespace VisualPause
                     {
                         PauseObject.ClearLevelBtns();
                         var levelCount = ADOBase.isOfficialLevel ? GCNS.worldData[scrController.currentWorldString].levelCount : GCS.customLevelPaths.Length;
-                        PauseObject.LevelSelectUI.gameObject.SetActive(levelCount != 1 && !GCS.speedTrialMode);
+                        PauseObject.LevelSelectUI.SetActive(levelCount != 1 && !GCS.speedTrialMode);
                         if (ADOBase.isOfficialLevel)
                         {
                             ADOBase.GetLevelNumber(scrController.instance.levelName);
@@ -433,8 +431,7 @@ namespace VisualPause
             }
             static string GetMultiplierString(bool getCur = false)
             {
-                var str = RDString.Get("levelSelect.multiplier", new Dictionary<string, object> { { "multiplier", (getCur ? GCS.currentSpeedTrial.ToString("0.0") : GCS.nextSpeedRun.ToString("0.0")) } }, default(LangSection));
-                return str;
+                return RDString.Get("levelSelect.multiplier", new Dictionary<string, object> { { "multiplier", (getCur ? GCS.currentSpeedTrial.ToString("0.0") : GCS.nextSpeedRun.ToString("0.0")) } }, default(LangSection));
             }
 
             public static scrFloor GetPracticeFloor(PracticeHandler handle)

@@ -47,7 +47,7 @@ namespace VisualPause
                 SettingControl.BG.color = Patch.PauseObject.BackGround.color;
             }
             SettingControl.SettingText.text = RDString.Get("pauseMenu.settings");
-            SettingControl.ImageContainer.gameObject.SetActive(false);
+            SettingControl.ImageContainer.SetActive(false);
             SettingControl.DesText.text = "";
 
             SettingDic = new Dictionary<int, PauseSettingButton>();
@@ -192,7 +192,6 @@ namespace VisualPause
         public static void CreateSettingItem(int tabIndex)
         {
             scrController controller = ADOBase.controller;
-            SettingsMenu settingsMenu = controller.pauseMenu.settingsMenu;
             FieldInfo settingTabList = typeof(SettingsMenu).GetField("settingsTabs", AccessTools.all);
             // settingsTabs is private and read by reflection, with one inner list per tab in the
             // same order as tabButtons.

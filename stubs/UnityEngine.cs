@@ -95,7 +95,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public int layer;
         public bool activeSelf { get; private set; } = true;
 
