@@ -97,9 +97,9 @@ namespace VisualPauseUnity
             return index;
         }
 
-        public void UpdateDetailText(int aup, int erp, int lrp, int erw, int lrw, int erm, int lrm, int caught, int aum)
+        public void UpdateDetailText(int perfect, int earlyPerfect, int latePerfect, int veryEarly, int veryLate, int tooEarly, int tooLate, int caught, int overload)
         {
-            DetailText.text = string.Join(" ", aup, erp, lrp, erw, lrw, erm, lrm, caught, aum);
+            DetailText.text = string.Join(" ", perfect, earlyPerfect, latePerfect, veryEarly, veryLate, tooEarly, tooLate, caught, overload);
         }
 
         public void UpdateAccuracyUI(float percent, bool pure)

@@ -174,17 +174,17 @@ namespace VisualPause
                 PauseObject.CurrentStatUI.SetActive(control.gameworld);
                 if (control.gameworld)
                 {
-                    var aup = control.mistakesManager.GetHits(HitMargin.Perfect);
-                    var erp = control.mistakesManager.GetHits(HitMargin.EarlyPerfect);
-                    var lrp = control.mistakesManager.GetHits(HitMargin.LatePerfect);
-                    var erw = control.mistakesManager.GetHits(HitMargin.EarlyVeryEarly);
-                    var lrw = control.mistakesManager.GetHits(HitMargin.LateLate);
-                    var erm = control.mistakesManager.GetHits(HitMargin.EarlyTooEarly);
-                    var lrm = control.mistakesManager.GetHits(HitMargin.LateTooLate);
-                    // caught reads LateTooLate, the same as lrm.
+                    var perfect = control.mistakesManager.GetHits(HitMargin.Perfect);
+                    var earlyPerfect = control.mistakesManager.GetHits(HitMargin.EarlyPerfect);
+                    var latePerfect = control.mistakesManager.GetHits(HitMargin.LatePerfect);
+                    var veryEarly = control.mistakesManager.GetHits(HitMargin.EarlyVeryEarly);
+                    var veryLate = control.mistakesManager.GetHits(HitMargin.LateLate);
+                    var tooEarly = control.mistakesManager.GetHits(HitMargin.EarlyTooEarly);
+                    var tooLate = control.mistakesManager.GetHits(HitMargin.LateTooLate);
+                    // caught reads LateTooLate, the same as tooLate.
                     var caught = control.mistakesManager.GetHits(HitMargin.LateTooLate);
-                    var aum = control.mistakesManager.GetHits(HitMargin.Overload);
-                    PauseObject.UpdateDetailText(aup, erp, lrp, erw, lrw, erm, lrm, caught, aum);
+                    var overload = control.mistakesManager.GetHits(HitMargin.Overload);
+                    PauseObject.UpdateDetailText(perfect, earlyPerfect, latePerfect, veryEarly, veryLate, tooEarly, tooLate, caught, overload);
                     control.mistakesManager.CalculatePercentAcc();
                     var allPure = control.mistakesManager.IsAllPurePerfect();
                     // An all-pure-perfect run shows 100 with the pure flag rather than the computed
@@ -326,18 +326,18 @@ namespace VisualPause
                         }
                         for (int i = 0; i < levelCount; i++)
                         {
-                            string officalName = "";
+                            string officialName = "";
                             if (ADOBase.isOfficialLevel)
                             {
                                 var levelString = scrController.currentWorldString.Split('-').First();
                                 // The last level in a world is labelled X, and the others are
                                 // numbered from 1, for example "3-X".
                                 var levelNumString = i == levelCount - 1 ? "X" : (i + 1).ToString();
-                                officalName = $"{levelString}-{levelNumString}";
+                                officialName = $"{levelString}-{levelNumString}";
                             }
-                            var tmp = ADOBase.isOfficialLevel ? ADOBase.GetLocalizedLevelName(officalName) : ADOBase.GetCustomLevelName(GCS.customLevelPaths[i]);
+                            var levelName = ADOBase.isOfficialLevel ? ADOBase.GetLocalizedLevelName(officialName) : ADOBase.GetCustomLevelName(GCS.customLevelPaths[i]);
                             var btn = PauseObject.CreateLevelBtn();
-                            btn.OriginalName = tmp.RemoveRichTags();
+                            btn.OriginalName = levelName.RemoveRichTags();
                             btn.DeSelect();
                             btn.Index = i;
                             btn.Button.onClick.AddListener(() =>
@@ -352,11 +352,11 @@ namespace VisualPause
                                 }
                                 else if (ADOBase.isInternalLevel)
                                 {
-                                    GCS.internalLevelName = officalName;
+                                    GCS.internalLevelName = officialName;
                                 }
                                 else
                                 {
-                                    GCS.sceneToLoad = officalName;
+                                    GCS.sceneToLoad = officialName;
                                 }
                                 GCS.checkpointNum = 0;
                                 scrController.instance.StartLoadingScene();
@@ -364,9 +364,9 @@ namespace VisualPause
                         }
                     }
                     PauseObject.ClearMedalBtns();
-                    var condition = ADOBase.controller.currFloor && (ADOBase.controller.currFloor.freeroam || ADOBase.controller.currFloor.freeroamGenerated);
-                    var condition2 = ADOBase.controller.gameworld || condition;
-                    if (RDUtils.IsTaro(ADOBase.sceneName) && !ADOBase.controller.isPuzzleRoom && ADOBase.controller.isbosslevel && condition2 && !GCS.speedTrialMode && !GCS.practiceMode && Persistence.IsWorldComplete(scrController.currentWorldString))
+                    var onFreeroamFloor = ADOBase.controller.currFloor && (ADOBase.controller.currFloor.freeroam || ADOBase.controller.currFloor.freeroamGenerated);
+                    var inLevelOrFreeroam = ADOBase.controller.gameworld || onFreeroamFloor;
+                    if (RDUtils.IsTaro(ADOBase.sceneName) && !ADOBase.controller.isPuzzleRoom && ADOBase.controller.isbosslevel && inLevelOrFreeroam && !GCS.speedTrialMode && !GCS.practiceMode && Persistence.IsWorldComplete(scrController.currentWorldString))
                     {
                         PauseObject.MedalContainer.SetActive(true);
                         if (TaroBGScript.instance != null && GCS.pauseMedalStatsCurrent != null)
@@ -414,7 +414,7 @@ namespace VisualPause
             }
             public static void SetSpeed(float num, bool useInput = false)
             {
-                var instance = scrController.instance.pauseMenu;
+                var menu = scrController.instance.pauseMenu;
                 var speed = GCS.nextSpeedRun + num;
                 if (useInput)
                 {
@@ -427,7 +427,7 @@ namespace VisualPause
                 // keeps the current value.
                 GCS.nextSpeedRun = Mathf.Clamp(speed, 0.5f, 100000000f);
                 PauseObject.SpeedTrialInput.text = GetMultiplierString();
-                instance.requireRestart = true;
+                menu.requireRestart = true;
             }
             static string GetMultiplierString(bool getCur = false)
             {
@@ -441,8 +441,8 @@ namespace VisualPause
                 // The handle's 0..1 fraction picks a floor index by flooring. With 101 floors and
                 // 0.505, index 50 is chosen.
                 int targetSeqID = Mathf.FloorToInt((ADOBase.lm.listFloors.Count - 1) * percent);
-                scrFloor scrFloor = ADOBase.lm.listFloors[targetSeqID];
-                prc.CurrentCam.transform.position = new Vector3(scrFloor.transform.position.x, scrFloor.transform.position.y, -10f);
+                scrFloor targetFloor = ADOBase.lm.listFloors[targetSeqID];
+                prc.CurrentCam.transform.position = new Vector3(targetFloor.transform.position.x, targetFloor.transform.position.y, -10f);
                 scrController.instance.pauseMenu.requireRestart = true;
                 // On the first drag every floor is reset to its start pose and one colour, and the
                 // camera draws only the floor layer. controlPractice then blocks ColorFloor from
@@ -462,27 +462,27 @@ namespace VisualPause
                     cam.cullingMask = (1 << floors[0].gameObject.layer);
                     Patch.controlPractice = true;
                 }
-                return scrFloor;
+                return targetFloor;
             }
 
             public static void Choose(PauseButton button)
             {
                 if (!PauseObject.gameObject.activeSelf)
                     return;
-                var instance = scrController.instance.pauseMenu;
+                var menu = scrController.instance.pauseMenu;
                 // selectedIndex is private, so it is set by reflection so that Choose acts on the
                 // clicked button.
-                typeof(PauseMenu).GetField("selectedIndex", AccessTools.all)?.SetValue(instance, button.index);
-                instance.Choose();
+                typeof(PauseMenu).GetField("selectedIndex", AccessTools.all)?.SetValue(menu, button.index);
+                menu.Choose();
             }
             public static List<PauseButton> GetButtons()
             {
-                var instance = scrController.instance.pauseMenu;
-                var pauseButtons = typeof(PauseMenu).GetField("pauseButtons", AccessTools.all)?.GetValue(instance);
-                var arrays = (pauseButtons as Array);
+                var menu = scrController.instance.pauseMenu;
+                var pauseButtons = typeof(PauseMenu).GetField("pauseButtons", AccessTools.all)?.GetValue(menu);
+                var array = (pauseButtons as Array);
                 var list = new List<PauseButton>();
 
-                foreach (var obj in arrays)
+                foreach (var obj in array)
                 {
                     // Every entry has to be a GeneralPauseButton that carries a PauseButton
                     // component.

@@ -18,14 +18,14 @@ namespace VisualPause
         /// Returns null for a name that is not listed, or when the field for it has no sprite; the
         /// caller then hides the image area.
         /// </summary>
-        public static Sprite GetImage(string type)
+        public static Sprite GetImage(string settingName)
         {
             // Used only through SettingController.Instance, so a settings screen must already
             // exist before any call.
             var settingController = SettingController.Instance;
             Sprite imageSprite = null;
 
-            switch (type)
+            switch (settingName)
             {
                 case "visualEffects":
                     imageSprite = settingController.visualEffectsSprite;

@@ -34,14 +34,14 @@ namespace VisualPause
             // The pause menu is activated here and deactivated again at the end of Show, so its
             // settings menu can be read while this screen is being built.
             controller.pauseMenu.gameObject.SetActive(true);
-            bool first = Patch.PauseObject != null;
-            if (first) Patch.PauseObject.gameObject.SetActive(false);
+            bool hasOverlay = Patch.PauseObject != null;
+            if (hasOverlay) Patch.PauseObject.gameObject.SetActive(false);
             // The settings screen is instantiated once and reused; later calls only reset its
             // text, image and tabs.
             if (SettingControl == null) SettingControl = Object.Instantiate(BundleManager.SettingObject, Vector2.zero, Quaternion.identity).GetComponent<SettingController>();
             SettingControl.gameObject.SetActive(true);
             // The background is copied from the overlay only when the overlay exists.
-            if (first)
+            if (hasOverlay)
             {
                 SettingControl.BG.texture = Patch.PauseObject.BackGround.texture;
                 SettingControl.BG.color = Patch.PauseObject.BackGround.color;
@@ -192,10 +192,10 @@ namespace VisualPause
         public static void CreateSettingItem(int tabIndex)
         {
             scrController controller = ADOBase.controller;
-            FieldInfo settingTabList = typeof(SettingsMenu).GetField("settingsTabs", AccessTools.all);
+            FieldInfo settingsTabsInfo = typeof(SettingsMenu).GetField("settingsTabs", AccessTools.all);
             // settingsTabs is private and read by reflection, with one inner list per tab in the
             // same order as tabButtons.
-            List<List<PauseSettingButton>> settingsTabs = settingTabList?.GetValue(controller.pauseMenu.settingsMenu) as List<List<PauseSettingButton>>;
+            List<List<PauseSettingButton>> settingsTabs = settingsTabsInfo?.GetValue(controller.pauseMenu.settingsMenu) as List<List<PauseSettingButton>>;
             List<PauseSettingButton> settingButtons = settingsTabs[tabIndex];
             SettingDic.Clear();
             SettingControl.ClearItems();
