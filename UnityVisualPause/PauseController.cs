@@ -47,7 +47,7 @@ namespace VisualPauseUnity
         public RectTransform MedalBtnContent;
 
         [NonSerialized] public Dictionary<string, UnityAction> ButtonActions;
-        [NonSerialized] public UnityAction Update_Action;
+        [NonSerialized] public UnityAction UpdateAction;
         [NonSerialized] public int SelectedIndex = -1;
         public List<OverlayButton> Buttons = new List<OverlayButton>();
         public List<LevelButton> LevelBtns = new List<LevelButton>();
@@ -80,7 +80,7 @@ namespace VisualPauseUnity
 
         void Update()
         {
-            Update_Action?.Invoke();
+            UpdateAction?.Invoke();
             if (Input.GetKeyDown(KeyCode.UpArrow))
                 Buttons[GetIndex(SelectedIndex - 1, Buttons.Count - 1)].Select();
             else if (Input.GetKeyDown(KeyCode.DownArrow))
@@ -132,7 +132,7 @@ namespace VisualPauseUnity
             MedalBtns.Clear();
         }
 
-        public MedalButton CreateMedlBtn()
+        public MedalButton CreateMedalBtn()
         {
             var button = Instantiate(MedalBtnObject, MedalBtnContent);
             MedalBtns.Add(button);

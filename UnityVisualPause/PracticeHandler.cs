@@ -9,7 +9,7 @@ namespace VisualPauseUnity
     public class PracticeHandler : MonoBehaviour, IDragHandler
     {
         [NonSerialized] public RectTransform Rect;
-        [NonSerialized] public UnityAction OnDraging;
+        [NonSerialized] public UnityAction OnDragging;
 
         void Awake()
         {
@@ -20,7 +20,7 @@ namespace VisualPauseUnity
         {
             Rect.anchoredPosition3D = new Vector3(Mathf.Clamp(Rect.anchoredPosition3D.x + eventData.delta.x, -250f, 250f), 0f, 0f);
             PracticeController.Instance.Preview.gameObject.SetActive(true);
-            OnDraging?.Invoke();
+            OnDragging?.Invoke();
         }
 
         public float GetPercent()

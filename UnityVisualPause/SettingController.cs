@@ -40,7 +40,7 @@ namespace VisualPauseUnity
         [NonSerialized] public SettingTab LastTab;
         [NonSerialized] public SettingItem LastItem;
         [NonSerialized] public bool FocusOnItem;
-        [NonSerialized] public bool FoucsOnChange;
+        [NonSerialized] public bool FocusOnChange;
         [NonSerialized] public UnityAction UpdateAction;
 
         void Awake()

@@ -134,7 +134,7 @@ namespace VisualPause
                 {
                     bn.OnSelect = () => { control.pauseMenu.PlayMenuSfx(SfxSound.SelectMenu, 1.5f); };
                 }
-                PauseObject.Update_Action = () =>
+                PauseObject.UpdateAction = () =>
                 {
                     if (AsyncInputManager.isActive)
                     {
@@ -230,7 +230,7 @@ namespace VisualPause
                         prc.EndHandle.Rect.anchoredPosition3D = new Vector3((float)PracticeEndIndex / (floors.Count - 1) * 500f - 250f, 0f, 0f);
                         prc.Preview.gameObject.SetActive(false);
 
-                        prc.StartHandle.OnDraging = () =>
+                        prc.StartHandle.OnDragging = () =>
                         {
                             var floor = GetPracticeFloor(prc.StartHandle);
                             PracticeStartIndex = floor.seqID;
@@ -246,7 +246,7 @@ namespace VisualPause
                         // handles, giving the right-hand drag limit.
                         var limitRect = ((float)spoilerStart / (floors.Count - 1)) * 500f - 250f;
                         var limit = spoilerStart;
-                        prc.EndHandle.OnDraging = () =>
+                        prc.EndHandle.OnDragging = () =>
                         {
                             var floor = GetPracticeFloor(prc.EndHandle);
                             PracticeEndIndex = floor.seqID;
@@ -375,7 +375,7 @@ namespace VisualPause
 
                             for (int i = 0; i < medals.Length; i++)
                             {
-                                var medalbtn = PauseObject.CreateMedlBtn();
+                                var medalbtn = PauseObject.CreateMedalBtn();
                                 var sprites = menu.pauseMedals.medalPrefab.GetComponent<MenuMedal>().medalSprites;
                                 var medalIndex = i;
                                 medalbtn.Image.sprite = sprites[medals[i]];

@@ -152,7 +152,7 @@ namespace VisualPause
                     if (SettingControl.FocusOnItem)
                     {
                         SettingControl.FocusOnItem = false;
-                        SettingControl.FoucsOnChange = false;
+                        SettingControl.FocusOnChange = false;
                         SettingControl.LastItem.DeSelect();
                         SettingControl.LastItem = null;
                     }
