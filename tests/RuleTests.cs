@@ -3,7 +3,7 @@ using Xunit;
 
 namespace VisualPause.Tests
 {
-    /// <summary>The rules, branches and mends that the jobs rest on.</summary>
+    /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
     public class RuleTests : ModTest
     {
         [Fact]
